@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class Score : MonoBehaviour
+{
+    public int score = 0;
+
+    public void GainScore(int points)
+    {
+        score += points;
+    }
+}
