@@ -49,7 +49,7 @@ public class Level
         ship.parabolicHook = Prefab("Hook");
         ship.parabolicHook.layer = 11;
         ship.parabolicHook.AddComponent<Collider2D>();
-        ship.tapEffectPrefab = new GameObject("TapEffect") { tag = "TapEffect" };
+        ship.tapEffectPrefab = Place("TapEffect", 0, 0);
         ship.shootSound = shot;
         ship.damegedLittle = Art<Sprite>("ShipDamagedLittle");
         ship.damegedMedium = Art<Sprite>("ShipDamagedMedium");
@@ -106,7 +106,7 @@ public class Level
 
     static GameObject Prefab(string name)
     {
-        GameObject prefab = new GameObject(name) { tag = name };
+        GameObject prefab = Place(name, 0, 0);
         prefab.AddComponent<Rigidbody2D>();
         return prefab;
     }

@@ -89,7 +89,7 @@ public class Object
     public static GameObject Instantiate(GameObject original, Vector3 position, Quaternion rotation)
     {
         GameObject copy = new GameObject(original.name) { tag = original.tag, layer = original.layer };
-        foreach (Component component in original.components.Skip(1))
+        foreach (Component component in original.components.Where(c => c != original.transform))
         {
             copy.Add(component.Copy());
         }
