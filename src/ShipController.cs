@@ -7,6 +7,7 @@ public class ShipController : MonoBehaviour
     public float dragmin;
     public float shootDelay = 1f;
     float timeSinceLastShoot = 0;
+    bool tapped;
     public GameObject parabolicHook;
     public Camera cam;
     public float speed = 5f;
@@ -98,7 +99,7 @@ public class ShipController : MonoBehaviour
 
             rig.drag = dragmin;
         }
-        else if (this.transform.position.x > hackend && !endedhack)
+        else if (this.transform.position.x > hackend && startedhack && !endedhack)
         {
             endedhack = true;
             rig.drag = oldDrag;
@@ -131,9 +132,8 @@ public class ShipController : MonoBehaviour
         }
 
         timeSinceLastShoot += Time.fixedDeltaTime;
-        // Time.fixedDeltaTime above zero keeps input out while paused; a mouse press between
-        // physics steps may be missed.
-        if (Input.GetMouseButtonDown(0) && parabolicHook != null && parabolicHookActive && timeSinceLastShoot > shootDelay && Time.fixedDeltaTime > 0)
+        // Update holds a tap for this step; Time.fixedDeltaTime above zero keeps input out while paused.
+        if (tapped && parabolicHook != null && parabolicHookActive && timeSinceLastShoot > shootDelay && Time.fixedDeltaTime > 0)
         {
             Vector3 mousePos = cam.ScreenToWorldPoint(Input.mousePosition);
             mousePos.z = 0;
@@ -151,10 +151,17 @@ public class ShipController : MonoBehaviour
                 Instantiate(tapEffectPrefab, tapPosition, Quaternion.identity);
                 Rigidbody2D hookRig = hookObj.GetComponent<Rigidbody2D>();
                 hookRig.velocity = dir * parabolicHookSpeed;
-                gun.SetOrientation(-transform.rotation.z + Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg);
+                gun.SetOrientation(-transform.eulerAngles.z + Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg);
                 timeSinceLastShoot = 0;
                 shootSound.Play();
             }
         }
+        tapped = false;
+    }
+
+    void Update()
+    {
+        // A tap waits for the next physics step, which a frame may lack; none waits while paused.
+        tapped |= Input.GetMouseButtonDown(0) && Time.timeScale > 0;
     }
 }

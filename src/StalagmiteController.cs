@@ -96,18 +96,18 @@ public class StalagmiteController : MonoBehaviour
     private void OnTriggerEnter2D(Collider2D collision)
     {
 
-        // Layer 11 hits make it fall; destroyable ones also start breaking, and the Dynamic set
-        // below overrides the Static Die just set.
+        // Layer 11 hits make it fall; destroyable ones also start breaking, and the Static Die sets
+        // after the Dynamic here holds them in place.
         if (collision.gameObject.layer == 11)
         {
+            ourRig.bodyType = RigidbodyType2D.Dynamic;
+            falling = true;
+            ourRig.velocity = new Vector3(0, -10, 0);
+
             if (destroyable)
             {
                 StartCoroutine(Die());
             }
-
-            ourRig.bodyType = RigidbodyType2D.Dynamic;
-            falling = true;
-            ourRig.velocity = new Vector3(0, -10, 0);
         }
 
         // Any object with Health ends the stalagmite, possibly starting Die a second time

@@ -19,8 +19,7 @@ public class UIController : MonoBehaviour
         {
             healthScript = player.GetComponent<Health>();
             scoreScript = player.GetComponent<Score>();
-            // The time scale at start is what a second DebugPause restores; it is only captured
-            // when a player exists.
+            // The time scale at start; DebugPause saves the scale again each time it pauses.
             TmpTimeScale = Time.timeScale;
         }     
     }
@@ -45,9 +44,10 @@ public class UIController : MonoBehaviour
 
     public void DebugPause()
     {
-        // Toggles between fully paused and the time scale saved in Start.
+        // Toggles between fully paused and the time scale saved when it paused.
         if (Time.timeScale != 0)
         {
+            TmpTimeScale = Time.timeScale;
             Time.timeScale = 0;
         }
         else

@@ -94,13 +94,12 @@ public class JobTests
     public void PressAfterShootDelayLaunchesOneHookTowardTheTap()
     {
         Level level = Play(new Level(), 60);
-        Vector3 gunAt = level.gun.transform.position, dir = new Vector3(4, 3) - gunAt;
+        Input.Press(new Vector3(4, 3));
+        Vector3 gunAt = Play(level).gun.transform.position, dir = new Vector3(4, 3) - gunAt;
         Assert.Equal(new[] { "Ship plays Shot" }, Heard(() =>
         {
             Input.Press(new Vector3(4, 3));
-            Play(level);
-            Input.Press(new Vector3(4, 3));
-            Play(level);
+            Play(level, 2);
         }));
         GameObject hook = Assert.Single(Clones("Hook"));
         Vector2 velocity = hook.GetComponent<Rigidbody2D>().velocity;
@@ -111,9 +110,15 @@ public class JobTests
         Assert.Equal(Mathf.Atan2(dir.y, dir.x) * Mathf.Rad2Deg, level.gun.transform.eulerAngles.z, 3);
 
         level.ship.scaleSpeedByDist = false;
-        Play(level, 50);
+        Time.timeScale = 0.5f;
+        float x = Play(level, 100).ship.transform.position.x;
+        while (Play(level).ship.transform.position.x == x)
+        {
+        }
+        // The tap comes in a frame with no physics step.
         Input.Press(new Vector3(4, 3));
-        Play(level);
+        Play(level, 2);
+        Time.timeScale = 1;
         Assert.Equal(10, Speed(Clones("Hook")[1]), 3);
     }
 
@@ -269,7 +274,7 @@ public class JobTests
         Assert.Equal((x, time), (level.ship.transform.position.x, Time.time));
         level.ui.DebugPause();
         Assert.Equal(0.5f, Time.timeScale);
-        Play(level);
+        Play(level, 2);
         Time.timeScale = 1;
         Assert.True(level.ship.transform.position.x > x);
     }

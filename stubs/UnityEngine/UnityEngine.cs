@@ -32,8 +32,7 @@ public struct Vector3
 
 public struct Quaternion
 {
-    public float z, w;
-    public static Quaternion identity => new Quaternion { w = 1 };
+    public static Quaternion identity => new Quaternion();
 }
 
 public static class Mathf
@@ -151,7 +150,6 @@ public class Transform : Component
     Vector3 localPosition;
     internal readonly List<Transform> children = new List<Transform>();
     public Vector3 eulerAngles;
-    public Quaternion rotation => new Quaternion { z = MathF.Sin(eulerAngles.z / Mathf.Rad2Deg / 2), w = MathF.Cos(eulerAngles.z / Mathf.Rad2Deg / 2) };
     public void Rotate(Vector3 angles) => eulerAngles += angles;
 
     public Vector3 position
@@ -229,6 +227,7 @@ public static class Engine
     internal static readonly List<GameObject> scene = new List<GameObject>(), destroyed = new List<GameObject>();
     static readonly List<(MonoBehaviour owner, IEnumerator steps, float wake)> routines = new List<(MonoBehaviour, IEnumerator, float)>();
     static readonly HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
+    static float physicsLag;
 
     public static void Frame()
     {
@@ -240,7 +239,7 @@ public static class Engine
         Call(fresh, "Start");
         Time.deltaTime = 0.02f * Time.timeScale;
         Time.time += Time.deltaTime;
-        if (Time.timeScale > 0)
+        for (physicsLag += Time.deltaTime; physicsLag > Time.fixedDeltaTime - 1e-5f; physicsLag -= Time.fixedDeltaTime)
         {
             Call(Behaviours(true), "FixedUpdate");
             foreach (Rigidbody2D body in scene.SelectMany(o => o.components.OfType<Rigidbody2D>()))
