@@ -108,21 +108,21 @@ public class ShipController : MonoBehaviour
 
         // Health bands: 0 or below dead, under 25 big damage, under 50 medium, under 75 little,
         // otherwise undamaged.
-        int healt = h.SeeHealth();
-        if (healt <= 0)
+        int health = h.SeeHealth();
+        if (health <= 0)
         {
             rend.sprite = deadsprite;
             dead = true;
         }
-        else if (healt < 25)
+        else if (health < 25)
         {
             rend.sprite = damagedBig;
         }
-        else if (healt < 50)
+        else if (health < 50)
         {
             rend.sprite = damegedMedium;
         }
-        else if (healt < 75)
+        else if (health < 75)
         {
             rend.sprite = damegedLittle;
         }
