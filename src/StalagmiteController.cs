@@ -12,7 +12,7 @@ public class StalagmiteController : MonoBehaviour
     public bool destroyable = false;
     Animator an;
     int id = 1;
-    int trueid;
+    int breakCodeId;
     public Sprite[] defaults;
 
     void Awake()
@@ -21,7 +21,7 @@ public class StalagmiteController : MonoBehaviour
         an = gameObject.GetComponent<Animator>();
         //find out which sprite to use
         string img = GetComponent<SpriteRenderer>().sprite.name;
-        trueid = Animator.StringToHash("BreakCode");
+        breakCodeId = Animator.StringToHash("BreakCode");
         if (img == "Stalagmite01")
         {
             id = 2;
@@ -85,7 +85,7 @@ public class StalagmiteController : MonoBehaviour
         // break animation.
         if (an != null)
         {
-            an.SetInteger(trueid, id);
+            an.SetInteger(breakCodeId, id);
             // Static freezes the stalagmite in place while the break animation plays.
             ourRig.bodyType = RigidbodyType2D.Static;
             yield return new WaitForSeconds(9);
