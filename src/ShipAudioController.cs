@@ -34,7 +34,7 @@ public class ShipAudioController : MonoBehaviour
         {
             // Steps to the next index, wrapping 2 to 0, so the same clip never plays twice in a
             // row.
-            myIndex = (myIndex + 1) % 3; // Change to differnt link
+            myIndex = (myIndex + 1) % 3; // Change to different clip
         }
 
         boatHitSource.PlayOneShot(shipHitSfx[myIndex]);
